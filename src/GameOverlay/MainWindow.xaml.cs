@@ -542,7 +542,11 @@ body::after {
             foreach (var k in _config.hotkey.keys)
             {
                 if (!KeyMap.TryGetValue(k, out int vk))
-                    return false;
+                {
+                    if (!Enum.TryParse(k, out Key key))
+                        return false;
+                    vk = KeyInterop.VirtualKeyFromKey(key);
+                }
 
                 if ((GetAsyncKeyState(vk) & 0x8000) == 0)
                     return false;
