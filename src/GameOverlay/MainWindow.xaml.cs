@@ -86,7 +86,7 @@ namespace GameOverlay
 
         if (color.startsWith('rgba(')) {
             return color.replace(
-                /rgba\\(([^,]+),([^,]+),([^,]+),[^\\)]+\\)/,
+                /rgba\(([^,]+),([^,]+),([^,]+),[^\)]+\)/,
                 `rgba($1,$2,$3,${alpha})`
             );
         }
@@ -116,7 +116,7 @@ namespace GameOverlay
         }
 
         // CSS-Variablen (z. B. --bg)
-        Object.keys(cs)
+        Array.from(cs)
             .filter(k => k.startsWith('--'))
             .forEach(varName => {
                 const val = cs.getPropertyValue(varName);
