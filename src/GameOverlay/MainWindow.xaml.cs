@@ -200,7 +200,8 @@ namespace GameOverlay
             WebView.DefaultBackgroundColor = System.Drawing.Color.Transparent;
 
 
-            await WebView.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync(GetOverlayInjectionScript());
+            await WebView.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync(
+                $"if (!{JsonSerializer.Serialize(TransparentPagesBlackList)}.some(x => location.href.includes(x)))" + GetOverlayInjectionScript());
 
             WebView.CoreWebView2.NavigationStarting += async (_, __) => {
                 await ApplyTransparencyForCurrentUrl();
@@ -317,6 +318,8 @@ body::after {
                 }
                 catch
                 {
+                    // Keep the unreadable file: the defaults are saved over menu.json below.
+                    File.Copy(MenuJsonPath, MenuJsonPath + ".bak", true);
                 }
             }
 
@@ -530,6 +533,7 @@ body::after {
             _keyTimer.Tick += (_, __) =>
             {
                 if (IsHotkeyPressed()) ToggleOverlayOnce();
+                else _keyLatch = false;
             };
             _keyTimer.Start();
         }
@@ -561,8 +565,6 @@ body::after {
             _keyLatch = true;
 
             ToggleOverlay();
-
-            Task.Delay(350).ContinueWith(_ => _keyLatch = false);
         }
 
         void ToggleOverlay()
